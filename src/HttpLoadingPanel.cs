@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
-using com.gsc.newphoto;
 using LitJson;
 public class HttpLoadingPanel : PanelBase
 {

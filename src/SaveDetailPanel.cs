@@ -1,4 +1,3 @@
-using GSDK;
 using LitJson;
 using System;
 using System.Collections.Generic;
