@@ -23,6 +23,7 @@ public class TrainPanel : PopupPanel<TrainPanel>
         {
             GameObject temp = Object.Instantiate(template) as GameObject;
             temp.SetActive(true);
+            temp.name = "hero" + save.id;
             temp.transform.SetParent(t.FindChild("grid"));
             temp.transform.localScale = Vector3.one;
             trainheroiconUI icon = new trainheroiconUI();

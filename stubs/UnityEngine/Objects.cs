@@ -70,11 +70,15 @@ namespace UnityEngine
         internal bool isPrefab;
         public Transform transform { get; private set; }
 
-        public GameObject(string name)
+        /// <summary>A new object at the root of the running scene.</summary>
+        public GameObject(string name) : this(name, true) { }
+
+        internal GameObject(string name, bool inScene)
         {
             this.name = name;
             transform = new RectTransform();
             Attach(transform);
+            if (inScene) PlayerLoop.AddRoot(this);
         }
 
         public bool activeSelf { get { return activeSelf_; } }

@@ -68,7 +68,7 @@ namespace UnityEngine
             GameObject go;
             if (byPath.TryGetValue(path, out go)) return go;
             int slash = path.LastIndexOf('/');
-            go = new GameObject(path.Substring(slash + 1));
+            go = new GameObject(path.Substring(slash + 1), false);
             if (slash < 0) roots.Add(go);
             else
             {

@@ -1,0 +1,155 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+public class MainScreenTests
+{
+    static ControlUITV MainControl
+    {
+        get { return Game.Find("UI/Main").GetComponent<ControlUITV>(); }
+    }
+
+    static void StartOnMain()
+    {
+        Game.Start();
+        Game.Press("ok");
+    }
+
+    [Fact]
+    public void ArrowsMoveOverTheGridAndBackReturnsTheFocus()
+    {
+        StartOnMain();
+        Game.Press("right");
+        Game.Press("down");
+        Assert.Equal("ArenaBtn", Game.Chosen);
+        Game.Press("up");
+        Game.Press("up");
+        Assert.Equal("LevelBtn", Game.Chosen);
+        Game.Press("ok");
+        Assert.Contains("征战", Game.Screen);
+        Assert.Equal("CloseBtn", Game.Chosen);
+        // The key that opened the panel is not handled again by the panel now on top.
+        Assert.Equal(2, UIControl.controlList.Count);
+        Game.Press("back");
+        Assert.Same(MainControl, UIControl.NowShowControlUITV);
+        Assert.Equal("LevelBtn", Game.Chosen);
+        Assert.Empty(PlayerLoop.Errors);
+    }
+
+    [Fact]
+    public void EachPanelOpensFromItsButtonAndClosesBackToTheMainScreen()
+    {
+        StartOnMain();
+        string[][] panels =
+        {
+            new[] { "CastleBtn", "CastleUpPanel", "城堡升级" }, new[] { "LevelBtn", "LevelPanel", "征战" },
+            new[] { "TrainBtn", "TrainPanel", "训练场" }, new[] { "PubBtn", "PubPanel", "酒馆" },
+            new[] { "ArenaBtn", "ArenaPanel", "竞技场" }, new[] { "CoinFacBtn", "GoldFactoryPanel", "金币工厂" },
+            new[] { "GiftBtn", "GiftCodePanel", "礼包码" },
+        };
+        foreach (string[] p in panels)
+        {
+            Game.Click("UI/Main/" + p[0]);
+            Assert.Contains(p[2], Game.Screen);
+            Game.Click("UI/Main/InitPanel/" + p[1] + "/CloseBtn");
+            Assert.DoesNotContain(p[2], Game.Screen);
+            Assert.Same(MainControl, UIControl.NowShowControlUITV);
+        }
+        MainPanel.GetInstance().OpenGift();
+        MainPanel.GetInstance().OpenNamePanel();
+        Assert.Equal(3, UIControl.controlList.Count);
+        Game.Press("back");
+        Game.Press("back");
+        Assert.Same(MainControl, UIControl.NowShowControlUITV);
+        Assert.Empty(PlayerLoop.Errors);
+    }
+
+    [Fact]
+    public void RobIsLockedUntilUnlockedAndExitAsksFirst()
+    {
+        StartOnMain();
+        Assert.Contains("(锁)", Game.Screen);
+        Game.Click("UI/Main/RobBtn");
+        Assert.Contains("通关征战1-10后开启", Game.Screen);
+        Game.Press("ok");
+        GameManager.GetInstance().savedata.account.unlockrob = 1;
+        Game.Click("UI/Main/RobBtn");
+        Assert.Contains("掠夺", Game.Screen);
+        Game.Press("back");
+        Game.Press("back");
+        Assert.Contains("是否确认退出游戏", Game.Screen);
+        Game.Press("ok");
+        Assert.True(PlayerLoop.QuitRequested);
+    }
+
+    [Fact]
+    public void TrainPanelListsTheHeroesAndTrainsTheChosenOne()
+    {
+        StartOnMain();
+        Game.Click("UI/Main/TrainBtn");
+        List<HeroSave> heros = new List<HeroSave>(GameManager.GetInstance().savedata.herosaves);
+        heros.Sort(new HeroComparer());
+        Transform grid = Game.Find("UI/Main/InitPanel/TrainPanel/grid");
+        Assert.Equal(heros.Count + 1, grid.childCount);
+        Assert.Equal("hero" + heros[0].id, Game.Chosen);
+        Assert.Contains("Lv." + heros[0].lv, Game.Screen);
+        Game.Press("right");
+        Game.Press("ok");
+        TrainSave train = GameManager.GetInstance().savedata.trainsave;
+        Assert.Equal(heros[1].id, train.heroid);
+        Assert.Equal(heros[1].lv + 1, train.targetlv);
+        Game.Press("left");
+        Game.Press("ok");
+        Assert.Equal(heros[1].id, GameManager.GetInstance().savedata.trainsave.heroid);
+        Game.Boot();
+        Assert.Equal(heros[1].id, GameManager.GetInstance().savedata.trainsave.heroid);
+        Assert.Empty(PlayerLoop.Errors);
+    }
+
+    [Fact]
+    public void HeroNoticeShowsTheModelAndPausesTheMusic()
+    {
+        StartOnMain();
+        SoundManager.ChangeMusic("up");
+        Game.Wait(1.1f);
+        AudioSource music = GameObject.Find("SoundManager").GetComponent<AudioSource>();
+        Assert.True(music.isPlaying);
+        HeroSave hero = GameManager.GetInstance().savedata.herosaves[0];
+        NoticeBuyHero.GetInstance().Refresh(hero.id);
+        NoticeBuyHero.GetInstance().Refresh(hero.id);
+        Transform notice = Game.Find("UI/NoticeBuyHero");
+        Assert.NotNull(notice.FindChild("hero0" + hero.id + "-" + hero.star + "/New SkeletonAnimation"));
+        Assert.Equal(2 + 1, notice.childCount);
+        Assert.False(music.isPlaying);
+        Game.Press("ok");
+        Assert.False(notice.gameObject.activeSelf);
+        Assert.True(music.isPlaying);
+        Assert.Empty(PlayerLoop.Errors);
+    }
+
+    [Fact]
+    public void BattleCallsGoThroughLoadingAndPutTheirUiUnderGameui()
+    {
+        StartOnMain();
+        UIControl ui = UIControl.GetInstance();
+        BattlePanel.GetInstance().Show(true);
+        ui.InitDamage(12, new Vector3(1, 2, 0), RoleType.hero);
+        GameObject target = new GameObject("target");
+        target.transform.position = new Vector3(1, 1, 0);
+        ui.InitHp(target.transform, RoleType.monster, false);
+        ui.InitGuide(1);
+        Game.Wait(0.1f);
+        Transform gameui = Game.Find("UI/Battle/gameui");
+        Assert.Equal(2, gameui.childCount);
+        Assert.Equal("12", gameui.FindChild("damage02(Clone)").GetComponent<UnityEngine.UI.Text>().text);
+        Assert.Equal(ui.WorldToUIPoint(target.transform), gameui.FindChild("hpslider02(Clone)").position);
+        Assert.NotNull(Game.Find("UI/Guide01(Clone)"));
+        ui.GotoBattle();
+        Game.Wait(0.5f);
+        Assert.NotNull(GameObject.Find("Battle"));
+        ui.BacktoMain();
+        Game.Wait(0.5f);
+        Assert.Contains("[ShopBtn]", Game.Screen);
+        Assert.Empty(PlayerLoop.Errors);
+    }
+}

@@ -1,0 +1,17 @@
+using UnityEngine;
+using Xunit;
+
+public class StartTests
+{
+    [Fact]
+    public void StartSceneLeadsByKeysToTheMainScreen()
+    {
+        Game.Start(); System.Console.Error.WriteLine(string.Join("\n", PlayerLoop.Errors));
+        Assert.Contains("[startBtn2]", Game.Screen);
+        Assert.Equal("startBtn2", Game.Chosen);
+        Game.Press("ok");
+        Assert.Contains("[ShopBtn]", Game.Screen);
+        Assert.Equal("CastleBtn", Game.Chosen);
+        Assert.Empty(PlayerLoop.Errors);
+    }
+}
