@@ -6,7 +6,7 @@ public class StartTests
     [Fact]
     public void StartSceneLeadsByKeysToTheMainScreen()
     {
-        Game.Start(); System.Console.Error.WriteLine(string.Join("\n", PlayerLoop.Errors));
+        Game.Start();
         Assert.Contains("[startBtn2]", Game.Screen);
         Assert.Equal("startBtn2", Game.Chosen);
         Game.Press("ok");

@@ -89,7 +89,7 @@ namespace UnityEngine
             {
                 if (!activeSelf_ || destroyed) return false;
                 Transform p = transform.parent;
-                return p == null ? !isPrefab : p.gameObject.activeInHierarchy;
+                return (object)p == null ? !isPrefab : p.gameObject.activeInHierarchy;
             }
         }
 
@@ -288,7 +288,7 @@ namespace UnityEngine
         {
             Vector3 world = position;
             Detach();
-            if (p == null) PlayerLoop.AddRoot(gameObject);
+            if ((object)p == null) PlayerLoop.AddRoot(gameObject);
             else { parent_ = p; p.children.Add(this); }
             position = world;
             gameObject.AwakeTree();
@@ -296,31 +296,31 @@ namespace UnityEngine
 
         internal void Detach()
         {
-            if (parent_ != null) parent_.children.Remove(this);
+            if ((object)parent_ != null) parent_.children.Remove(this);
             else PlayerLoop.RemoveRoot(gameObject);
             parent_ = null;
         }
 
         public Vector3 position
         {
-            get { return parent_ == null ? localPosition : parent_.TransformPoint(localPosition); }
-            set { localPosition = parent_ == null ? value : parent_.InverseTransformPoint(value); }
+            get { return (object)parent_ == null ? localPosition : parent_.TransformPoint(localPosition); }
+            set { localPosition = (object)parent_ == null ? value : parent_.InverseTransformPoint(value); }
         }
 
         public Quaternion rotation
         {
-            get { return parent_ == null ? localRotation : parent_.rotation * localRotation; }
+            get { return (object)parent_ == null ? localRotation : parent_.rotation * localRotation; }
         }
 
         public Vector3 TransformPoint(Vector3 p)
         {
             Vector3 v = localRotation * Vector3.Scale(localScale, p) + localPosition;
-            return parent_ == null ? v : parent_.TransformPoint(v);
+            return (object)parent_ == null ? v : parent_.TransformPoint(v);
         }
 
         public Vector3 InverseTransformPoint(Vector3 p)
         {
-            Vector3 v = (parent_ == null ? p : parent_.InverseTransformPoint(p)) - localPosition;
+            Vector3 v = ((object)parent_ == null ? p : parent_.InverseTransformPoint(p)) - localPosition;
             v = Quaternion.Inverse(localRotation) * v;
             return new Vector3(Div(v.x, localScale.x), Div(v.y, localScale.y), Div(v.z, localScale.z));
         }
@@ -335,7 +335,7 @@ namespace UnityEngine
             {
                 Transform next = null;
                 foreach (Transform c in t.children) if (c.gameObject.name == part) { next = c; break; }
-                if (next == null) return null;
+                if ((object)next == null) return null;
                 t = next;
             }
             return t;
