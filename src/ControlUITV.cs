@@ -153,8 +153,8 @@ public class ControlUITV : MonoBehaviour
     }
 
     /// <summary>
-    /// Moves from nowBtn step by step along the grid to the first button that can be chosen;
-    /// stays when there is none.
+    /// Moves from nowBtn along its row to the next button that can be chosen, or to the next row
+    /// that has one, taking its button nearest to the column; stays when there is none.
     /// </summary>
     void Arrow(Action<object> action, int dx, int dy)
     {
@@ -170,17 +170,43 @@ public class ControlUITV : MonoBehaviour
             refresh();
             return;
         }
-        int x = i % xNum + dx;
-        int y = i / xNum + dy;
-        while (x >= 0 && x < xNum && y >= 0 && y * xNum + x < buttons.Length)
+        int x = i % xNum;
+        int y = i / xNum;
+        if (dy == 0)
         {
-            if (CanChoose(buttons[y * xNum + x]))
+            for (x += dx; x >= 0 && x < xNum && y * xNum + x < buttons.Length; x += dx)
             {
-                Select(buttons[y * xNum + x]);
+                if (CanChoose(buttons[y * xNum + x]))
+                {
+                    Select(buttons[y * xNum + x]);
+                    return;
+                }
+            }
+            return;
+        }
+        for (y += dy; y >= 0 && y * xNum < buttons.Length; y += dy)
+        {
+            TVBtn near = Nearest(y, x);
+            if (near != null)
+            {
+                Select(near);
                 return;
             }
-            x += dx;
-            y += dy;
         }
+    }
+
+    TVBtn Nearest(int y, int x)
+    {
+        for (int d = 0; d < xNum; d++)
+        {
+            foreach (int c in new int[] { x - d, x + d })
+            {
+                if (c >= 0 && c < xNum && y * xNum + c < buttons.Length && CanChoose(buttons[y * xNum + c]))
+                {
+                    return buttons[y * xNum + c];
+                }
+            }
+        }
+        return null;
     }
 }
