@@ -72,7 +72,6 @@ namespace UnityEngine
                 catch (Exception e) { tweens.Remove(t); Debug.LogException(e); }
             }
             Time.frameCount++;
-            Time.realtimeSinceStartup += FrameTime;
         }
 
         public static void Run(float seconds)
@@ -129,6 +128,8 @@ namespace UnityEngine
         {
             if (r.wait is WaitForSeconds) return Time.time >= r.until - 1e-4f;
             if (r.wait is WWW) { ((WWW)r.wait).WaitDone(); return true; }
+            // The end of the frame it was yielded in: this frame's pass, after Update.
+            if (r.wait is WaitForEndOfFrame) return true;
             return Time.frameCount > r.frame;
         }
 

@@ -12,7 +12,7 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime { get { return PlayerLoop.FrameTime; } }
-        public static float realtimeSinceStartup { get; internal set; }
+        public static float realtimeSinceStartup { get { return (float)(frameCount / 30.0); } }
         public static float time { get { return realtimeSinceStartup; } }
         public static int frameCount { get; internal set; }
     }
