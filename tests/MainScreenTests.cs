@@ -152,4 +152,57 @@ public class MainScreenTests
         Assert.Contains("[ShopBtn]", Game.Screen);
         Assert.Empty(PlayerLoop.Errors);
     }
+
+    [Fact]
+    public void HeroComparerPutsTheTeamFirstThenQualityLevelAndId()
+    {
+        Game.Start();
+        List<HeroSave> heros = GameManager.GetInstance().savedata.herosaves;
+        heros.Add(new HeroSave { id = 4, lv = 1 });
+        heros.Sort(new HeroComparer());
+        Assert.Equal(new[] { 1, 2, 4, 3 }, heros.ConvertAll(h => h.id));
+        GameManager.GetInstance().savedata.account.teamlist = new List<int> { 3 };
+        heros.Sort(new HeroComparer());
+        Assert.Equal(new[] { 3, 4, 2, 1 }, heros.ConvertAll(h => h.id));
+    }
+
+    [Fact]
+    public void RedDotsAndLocksFollowTheSaveAndTheChannel()
+    {
+        StartOnMain();
+        SaveData save = GameManager.GetInstance().savedata;
+        System.Func<string, bool> shown = path => Game.Find("UI/Main/" + path).gameObject.activeSelf;
+        Assert.False(shown("CoinFacBtn/red") || shown("TrainBtn/red"));
+        Assert.True(shown("SettingBtn/lock") && shown("GiftBtn"));
+
+        save.coinfactorysave.coinsavings = GameManager.GetInstance().GetCoinFacInfoById(save.account.toprank).maxcoin;
+        save.trainsave.heroid = 2;
+        save.trainsave.targetlv = 2;
+        save.trainsave.traintime = System.DateTime.Now.AddMinutes(-4).ToString();
+        MainPanel.GetInstance().RefreshRedPoint();
+        Assert.True(shown("CoinFacBtn/red"));
+        Assert.False(shown("TrainBtn/red"));
+
+        save.coinfactorysave.uplvtime = System.DateTime.Now.AddMinutes(1).ToString();
+        save.trainsave.traintime = System.DateTime.Now.AddMinutes(-6).ToString();
+        MainPanel.GetInstance().RefreshRedPoint();
+        Assert.False(shown("CoinFacBtn/red"));
+        Assert.True(shown("TrainBtn/red"));
+
+        save.coinfactorysave.uplvtime = System.DateTime.Now.AddMinutes(-1).ToString();
+        save.trainsave.updatetime = System.DateTime.Now.AddMinutes(1).ToString();
+        MainPanel.GetInstance().RefreshRedPoint();
+        Assert.True(shown("CoinFacBtn/red"));
+        Assert.False(shown("TrainBtn/red"));
+
+        System.Environment.SetEnvironmentVariable("CASTLE_INTERNAL_NETWORK", "1");
+        Game.Boot();
+        Game.Press("ok");
+        Assert.False(shown("GiftBtn") || shown("SettingBtn"));
+        System.Environment.SetEnvironmentVariable("CASTLE_CHANNEL", "HneGameTV");
+        Game.Boot();
+        Game.Press("ok");
+        Assert.True(shown("GiftBtn"));
+        Assert.Empty(PlayerLoop.Errors);
+    }
 }
