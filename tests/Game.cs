@@ -27,6 +27,8 @@ public static class Game
     /// <summary>Starts the game again on the same persistent folder.</summary>
     public static void Boot(string scene = "start")
     {
+        // A new run of the game starts with the remote answering.
+        UIControl.CanResponseKeyControlUITV = true;
         PlayerLoop.Boot(scene);
         PlayerLoop.Run(0.5f);
     }

@@ -65,8 +65,8 @@ namespace Spine
     /// <summary>Keys of (time, x, y) for one bone.</summary>
     public abstract class TranslateTimeline : CurveTimeline
     {
-        protected internal int boneIndex;
-        protected internal float[] frames;
+        public int boneIndex;
+        public float[] frames;
 
         protected TranslateTimeline(int frameCount) : base(frameCount)
         {
