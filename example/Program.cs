@@ -1,5 +1,6 @@
 // The start: the host's part of the game. It starts the game server stand-in on 127.0.0.1,
-// points the game at it, loads the start scene and hands the console to the player loop.
+// points the game at it (unless CASTLE_SERVER_URL names another server), loads the start scene
+// and hands the console to the player loop.
 // Settings: CASTLE_SERVER_PORT (default 8360), CASTLE_NOTICES (default notices.json beside the
 // program); the stand-ins' own settings are listed in the README.
 using System;
@@ -16,7 +17,10 @@ public static class Program
         string notices = Environment.GetEnvironmentVariable("CASTLE_NOTICES");
         GameServer server = GameServer.Start(string.IsNullOrEmpty(port) ? 8360 : int.Parse(port),
             string.IsNullOrEmpty(notices) ? Path.Combine(AppContext.BaseDirectory, "notices.json") : notices);
-        testHttp.serverUrl = server.Url;
+        if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("CASTLE_SERVER_URL")))
+        {
+            testHttp.serverUrl = server.Url;
+        }
         PlayerLoop.Boot("start");
         PlayerLoop.RunConsole(Console.In, Console.Out, () =>
         {
