@@ -55,11 +55,11 @@ public class SaveDetailPanel : PanelBase {
                         }
                     }
                     // The highest stored level id plus 1 is shown in chapters of 20. For a highest
-                    // id of 24, maxlvl is 25: chapter (26)/20+1 = 2 and level 25%20 = 5, giving
+                    // id of 24, maxlvl is 25: chapter (24)/20+1 = 2 and level 25%20 = 5, giving
                     // "第2章5关". With no level saves the result is chapter 1, level 1. Chapters are
                     // capped at 10.
                     maxlvl++;
-                    int maxchapter = (maxlvl + 1) / 20 + 1;
+                    int maxchapter = (maxlvl - 1) / 20 + 1;
                     if (maxchapter > 10) {
                         maxchapter = 10;
                     }

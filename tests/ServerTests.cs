@@ -189,8 +189,8 @@ public class ServerTests : IDisposable
         BindOnMain();
         Game.Click("UI/Main/InitPanel/SettingPanel/CloseBtn");
         int[][] levels = { new int[0], new[] { 3, 24 }, new[] { 18 }, new[] { 19 }, new[] { 300 } };
-        // The chapter turns at (highest id + 2) / 20, so id 18 is already in chapter 2.
-        string[] shown = { "第1章1关", "第2章5关", "第2章19关", "第2章20关", "第10章1关" };
+        // The level shown is the one after the highest id: id 19 is the 20th level of chapter 1.
+        string[] shown = { "第1章1关", "第2章5关", "第1章19关", "第1章20关", "第10章1关" };
         for (int i = 0; i < levels.Length; i++)
         {
             GameManager.GetInstance().savedata.levelsaves = new List<LevelSave>(Array.ConvertAll(levels[i], n => new LevelSave { id = n }));
