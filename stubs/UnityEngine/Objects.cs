@@ -307,11 +307,6 @@ namespace UnityEngine
             set { localPosition = (object)parent_ == null ? value : parent_.InverseTransformPoint(value); }
         }
 
-        public Quaternion rotation
-        {
-            get { return (object)parent_ == null ? localRotation : parent_.rotation * localRotation; }
-        }
-
         public Vector3 TransformPoint(Vector3 p)
         {
             Vector3 v = localRotation * Vector3.Scale(localScale, p) + localPosition;

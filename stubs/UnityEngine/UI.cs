@@ -87,20 +87,18 @@ namespace UnityEngine.UI
     public class Button : Behaviour, IPointerClickHandler
     {
         public class ButtonClickedEvent : UnityEvent { }
-        public bool interactable = true;
         public ButtonClickedEvent onClick = new ButtonClickedEvent();
 
         internal override void OnCloned() { onClick = new ButtonClickedEvent(); }
 
         public void OnPointerClick(PointerEventData eventData)
         {
-            if (gameObject.activeInHierarchy && enabled && interactable) onClick.Invoke();
+            if (gameObject.activeInHierarchy && enabled) onClick.Invoke();
         }
     }
 
     public class InputField : Behaviour
     {
-        public string text = "";
         public bool isFocused { get; private set; }
         public void ActivateInputField() { isFocused = true; }
     }
