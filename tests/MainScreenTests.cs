@@ -68,7 +68,7 @@ public class MainScreenTests
     public void RobIsLockedUntilUnlockedAndExitAsksFirst()
     {
         StartOnMain();
-        Assert.Contains("(锁)", Game.Screen);
+        Assert.True(Game.Find("UI/Main/RobBtn/lock").gameObject.activeSelf);
         Game.Click("UI/Main/RobBtn");
         Assert.Contains("通关征战1-10后开启", Game.Screen);
         Game.Press("ok");

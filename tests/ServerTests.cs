@@ -58,7 +58,7 @@ public class ServerTests : IDisposable
         GSDKpay.GetInstance().CallPay(1);
         Game.Press("ok");
         Game.Press("ok");
-        Assert.DoesNotContain("(锁)", Game.Screen);
+        Assert.False(Game.Find("UI/Main/SettingBtn/lock").gameObject.activeSelf);
         Game.Click("UI/Main/SettingBtn");
         Assert.Equal("SetAccountBtn", Game.Chosen);
         Game.Press("ok");
@@ -169,7 +169,7 @@ public class ServerTests : IDisposable
         Assert.Equal(diamond, Saved.diamond);
         Assert.Equal("wx_" + account, Saved.saveaccount);
         Assert.Equal(id, Saved.saveid);
-        Assert.DoesNotContain("(锁)", Game.Screen);
+        Assert.False(Game.Find("UI/Main/SettingBtn/lock").gameObject.activeSelf);
         // One recovery used on this device; another device has its own count.
         Game.Start();
         Game.Press("right");
