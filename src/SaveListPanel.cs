@@ -56,7 +56,6 @@ public class SaveListPanel : PanelBase {
 	public void CenterOnItem(RectTransform target) 
 	{
 		RectTransform view = listui.GetComponent<RectTransform>();
-		view=listui.content;
 		Vector3 viewLocalPos = GetWorldPointInWidget(listui.GetComponent<RectTransform>(), GetWidgetWorldPoint(target));
 
 

@@ -173,15 +173,18 @@ public class AnimationTests
         Add<Button>("CloseBtn", panel);
         ScrollRect scroll = Add<ScrollRect>("scroll", panel);
         scroll.content = (RectTransform)Add<GridLayoutGroup>("grid", scroll.gameObject).transform;
+        scroll.content.sizeDelta = new Vector2(300, 500);
         scroll.normalizedPosition = new Vector2(0, 1);
         Transform item = Add<Button>("save", scroll.content.gameObject).transform;
         item.localPosition = new Vector3(50, -200, 0);
         SaveListPanel.GetInstance().Init(panel.transform);
         SaveListPanel.GetInstance().CenterOnItem((RectTransform)item);
+        // The item is 50 right and 200 down of the 100x100 view's centre, with 200 and 400 to
+        // scroll over.
         Run(0.5f);
-        Assert.True(Vector2.Distance(new Vector2(0.5f, 0.5f), scroll.normalizedPosition) < 0.05f);
+        Assert.True(Vector2.Distance(new Vector2(0.125f, 0.75f), scroll.normalizedPosition) < 0.05f);
         Run(0.6f);
-        Assert.Equal(new Vector2(1, 0), scroll.normalizedPosition);
+        Assert.Equal(new Vector2(0.25f, 0.5f), scroll.normalizedPosition);
     }
 
     [Fact]
