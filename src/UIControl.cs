@@ -178,7 +178,7 @@ public class UIControl : PanelBase {
 
 	/// <summary>
 	/// Pops only when obj's panel is on top; the new top then refreshes, or with isGetOldBut
-	/// re-highlights its last button.
+	/// re-highlights its last button. With no panel left the arrow hides.
 	/// </summary>
 	public  void closeUI(GameObject obj)
 	{
@@ -187,9 +187,11 @@ public class UIControl : PanelBase {
 		if(controlList.Count>0&&controlList[controlList.Count-1]==ui)
 		{
 			controlList.RemoveAt(controlList.Count-1);
-			NowShowControlUITV=controlList[controlList.Count-1];
+			NowShowControlUITV=controlList.Count>0?controlList[controlList.Count-1]:null;
 
-			if(!NowShowControlUITV.isGetOldBut)
+			if(NowShowControlUITV==null)
+			{ChooseBtn(null);}
+			else if(!NowShowControlUITV.isGetOldBut)
 			{
 				NowShowControlUITV.refresh();
 			}

@@ -33,6 +33,12 @@ public class MainScreenTests
         Game.Press("back");
         Assert.Same(MainControl, UIControl.NowShowControlUITV);
         Assert.Equal("LevelBtn", Game.Chosen);
+        // A panel alone on the focus stack closes to no focus.
+        Game.Press("ok");
+        UIControl.GetInstance().changeUIImmediatly(UIControl.NowShowControlUITV.gameObject);
+        Game.Press("back");
+        Assert.DoesNotContain("征战", Game.Screen);
+        Assert.Null(UIControl.NowShowControlUITV);
         Assert.Empty(PlayerLoop.Errors);
     }
 
