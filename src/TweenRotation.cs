@@ -22,7 +22,7 @@ public class TweenRotation : MonoBehaviour {
         else
         {
             // eulerAngles.z reads back in 0 to 360, so the rock swings down below 330, then up
-            // past 359, and repeats.
+            // past 359 (or past 360, where it reads near 0), and repeats.
             if (!top)
             {
                 this.transform.localRotation = Quaternion.Euler(0, 0, this.transform.localRotation.eulerAngles.z - Time.deltaTime * speed * 60);
@@ -31,7 +31,7 @@ public class TweenRotation : MonoBehaviour {
             }else
             {
                 this.transform.localRotation = Quaternion.Euler(0, 0, this.transform.localRotation.eulerAngles.z + Time.deltaTime * speed * 60);
-                if(this.transform.localRotation.eulerAngles.z>359)
+                if(this.transform.localRotation.eulerAngles.z>359||this.transform.localRotation.eulerAngles.z<180)
                     top = false;
             }
         }

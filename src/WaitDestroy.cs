@@ -22,7 +22,7 @@ public class WaitDestroy : MonoBehaviour {
                 var newalpha = text.color.a - Time.deltaTime;
                 text.color = new Color(text.color.r,text.color.g,text.color.b,newalpha);
                 if (image) {
-                    image.color = new Color(text.color.r, text.color.g, text.color.b, newalpha);
+                    image.color = new Color(image.color.r, image.color.g, image.color.b, newalpha);
                 }
                 yield return new WaitForFixedUpdate();
             }
