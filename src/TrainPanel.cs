@@ -28,7 +28,7 @@ public class TrainPanel : PopupPanel<TrainPanel>
             temp.transform.localScale = Vector3.one;
             trainheroiconUI icon = new trainheroiconUI();
             icon.Init(temp.transform);
-            icon.Rfresh(save);
+            icon.Refresh(save);
             icons.Add(icon);
             btns.Add(temp.GetComponent<TVBtn>());
         }

@@ -33,9 +33,9 @@ public class trainheroiconUI{
 	}
 
 	/// <summary>
-	/// Keeps save for clicks and Refersh; null hides the slot.
+	/// Keeps save for clicks and Refresh(); null hides the slot.
 	/// </summary>
-	public void Rfresh(HeroSave save)
+	public void Refresh(HeroSave save)
 	{
 		herosave=save;
 		if(save!=null)
@@ -57,7 +57,7 @@ public class trainheroiconUI{
 	/// <summary>
 	/// Redraws the stored save, picking up a changed level or battle state.
 	/// </summary>
-	public void Refersh()
+	public void Refresh()
 	{
 		if(herosave!=null)
 		{
