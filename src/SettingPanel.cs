@@ -77,49 +77,49 @@ public class SettingPanel : PanelBase
     /// </summary>
     void SetControllerState(string s, int index)
     {
-        Transform t = this.transform.FindChild("SetAccountBtn");
-        Transform t2 = this.transform.FindChild("desBtn");
-        Transform t3 = this.transform.FindChild("note1");
-        Transform t4 = this.transform.FindChild("accountname");
-        Transform t5 = this.transform.FindChild("savetime");
-        Transform t6 = this.transform.FindChild("updateBtn");
-        Transform t7 = this.transform.FindChild("findBackBtn");
-        Transform t8 = this.transform.FindChild("error");
-        t.gameObject.SetActive(false);
-        t2.gameObject.SetActive(false);
-        t3.gameObject.SetActive(false);
-        t4.gameObject.SetActive(false);
-        t5.gameObject.SetActive(false);
-        t6.gameObject.SetActive(false);
-        t7.gameObject.SetActive(false);
-        t8.gameObject.SetActive(false);
+        Transform setAccountBtn = this.transform.FindChild("SetAccountBtn");
+        Transform desBtn = this.transform.FindChild("desBtn");
+        Transform note1 = this.transform.FindChild("note1");
+        Transform accountName = this.transform.FindChild("accountname");
+        Transform saveTime = this.transform.FindChild("savetime");
+        Transform updateBtn = this.transform.FindChild("updateBtn");
+        Transform findBackBtn = this.transform.FindChild("findBackBtn");
+        Transform error = this.transform.FindChild("error");
+        setAccountBtn.gameObject.SetActive(false);
+        desBtn.gameObject.SetActive(false);
+        note1.gameObject.SetActive(false);
+        accountName.gameObject.SetActive(false);
+        saveTime.gameObject.SetActive(false);
+        updateBtn.gameObject.SetActive(false);
+        findBackBtn.gameObject.SetActive(false);
+        error.gameObject.SetActive(false);
         switch (index)
         {
             case 0:
-                t.gameObject.SetActive(true);
-                t2.gameObject.SetActive(true);
-                t3.gameObject.SetActive(true);
+                setAccountBtn.gameObject.SetActive(true);
+                desBtn.gameObject.SetActive(true);
+                note1.gameObject.SetActive(true);
                 break;
             case 1:
-                t4.gameObject.SetActive(true);
-                t5.gameObject.SetActive(true);
-                t2.gameObject.SetActive(true);
-                t6.gameObject.SetActive(true);
+                accountName.gameObject.SetActive(true);
+                saveTime.gameObject.SetActive(true);
+                desBtn.gameObject.SetActive(true);
+                updateBtn.gameObject.SetActive(true);
                 break;
             case 2:
-                t4.gameObject.SetActive(true);
-                t5.gameObject.SetActive(true);
-                t2.gameObject.SetActive(true);
-                t6.gameObject.SetActive(true);
-                t8.gameObject.SetActive(true);
-                t8.FindChild("note2").GetComponent<Text>().text = "网络异常" + '\n' + "请查看网络连接状态";
+                accountName.gameObject.SetActive(true);
+                saveTime.gameObject.SetActive(true);
+                desBtn.gameObject.SetActive(true);
+                updateBtn.gameObject.SetActive(true);
+                error.gameObject.SetActive(true);
+                error.FindChild("note2").GetComponent<Text>().text = "网络异常" + '\n' + "请查看网络连接状态";
                 break;
             case 3:
-                t4.gameObject.SetActive(true);
-                t5.gameObject.SetActive(true);
-                t7.gameObject.SetActive(true);
-                t8.gameObject.SetActive(true);
-                t8.FindChild("note2").GetComponent<Text>().text = "此存档已在其他设备绑定" + '\n' + "无法继续使用存档功能";
+                accountName.gameObject.SetActive(true);
+                saveTime.gameObject.SetActive(true);
+                findBackBtn.gameObject.SetActive(true);
+                error.gameObject.SetActive(true);
+                error.FindChild("note2").GetComponent<Text>().text = "此存档已在其他设备绑定" + '\n' + "无法继续使用存档功能";
                 break;
         }
     }
@@ -246,7 +246,7 @@ public class SettingPanel : PanelBase
     void UpdateSave(bool shownotice)
     {
         HttpLoadingPanel.GetInstance().Show(true);
-        ServerSaveData.GetInstance().UpdateSaveData(new Action<string>(result =>
+        ServerSaveData.GetInstance().UpdateSaveData(result =>
         {
             // "Error" marks a failed request; any other result is parsed as JSON carrying a
             // status.
@@ -284,7 +284,7 @@ public class SettingPanel : PanelBase
                     }
                 }
             }
-        }));
+        });
     }
 
     /// <summary>
@@ -340,7 +340,7 @@ public class SettingPanel : PanelBase
         // The account is stored locally before the server call and is not reset here if
         // AddSaveData fails.
         GameManager.GetInstance().SetSaveAccount(n);
-        ServerSaveData.GetInstance().AddSaveData(new Action<string>(result =>
+        ServerSaveData.GetInstance().AddSaveData(result =>
         {
             if (!result.Equals("Error"))
             {
@@ -365,7 +365,7 @@ public class SettingPanel : PanelBase
                 GameManager.GetInstance().NoticeNoInternet(null);
             }
         }
-     ));
+     );
     }
 
     public override void Show(bool b)
