@@ -52,19 +52,19 @@ public class StartMenu : MonoBehaviour
 
 
             //获取SDK外部路径
-            string path1 = js_storage.CallStatic<string>("GetExternalStoragePath", obj_Activity);
+            string externalPath = js_storage.CallStatic<string>("GetExternalStoragePath", obj_Activity);
             //获取内部存储路径
-            string path2 = js_storage.CallStatic<string>("GetInternalStoragePath", obj_Activity);
+            string internalPath = js_storage.CallStatic<string>("GetInternalStoragePath", obj_Activity);
 
-            string path3 = Path.Combine(path1, "savedata.db");//路径拼接
-            string path4 = Path.Combine(path2, "savedata.db");//路径拼接
+            string externalSavePath = Path.Combine(externalPath, "savedata.db");//路径拼接
+            string internalSavePath = Path.Combine(internalPath, "savedata.db");//路径拼接
 
-            Debug.Log("通过安卓获取外gamea部路径:" + path3);
-            Debug.Log("通过安卓获取内部路径:" + path4);
+            Debug.Log("通过安卓获取外部路径:" + externalSavePath);
+            Debug.Log("通过安卓获取内部路径:" + internalSavePath);
 
-            // Only the internal storage directory becomes the persistent data path; path3 and
-            // path4 are just logged.
-            GameManager.persistendatapath = path2;
+            // Only the internal storage directory becomes the persistent data path; the two save
+            // paths are just logged.
+            GameManager.persistendatapath = internalPath;
 
             GameManager.serialNum = js_storage.CallStatic<string>("GetSerialNum", obj_Activity);
             GameManager.deviceID = js_storage.CallStatic<string>("GetAndroidID", obj_Activity);
