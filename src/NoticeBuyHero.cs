@@ -42,27 +42,26 @@ public class NoticeBuyHero : PanelBase {
     {
         Show(true);
         RoleInfo roleinfo = GameManager.GetInstance().GetHeroInfo(heroid);
-        HeroSave temp = GameManager.GetInstance().GetHeroSaveInfo(heroid);
+        HeroSave herosave = GameManager.GetInstance().GetHeroSaveInfo(heroid);
         if (heroObj)
         {
             Object.Destroy(heroObj);
         }
         // Example: id 5 at star 2 loads "role/hero05-2". When no prefab is found, no model is
         // shown but the quality frame is still set.
-        string name = "hero0" + temp.id + "-" + temp.star;
+        string name = "hero0" + herosave.id + "-" + herosave.star;
         GameObject prefab = Resources.Load("role/" + name) as GameObject;
         if (prefab != null)
         {
-            GameObject temp2 = Object.Instantiate(prefab) as GameObject;
-            temp2.transform.SetParent(transform);
-            temp2.name = name;
-            temp2.transform.localPosition = new Vector3(0, 40, 0);
-            temp2.transform.localScale = Vector3.one;
-            temp2.transform.localScale = new Vector3(160, 160, 1);
+            GameObject model = Object.Instantiate(prefab) as GameObject;
+            model.transform.SetParent(transform);
+            model.name = name;
+            model.transform.localPosition = new Vector3(0, 40, 0);
+            model.transform.localScale = new Vector3(160, 160, 1);
             // The body draws at order 5, above its shadow at order 4.
-            temp2.transform.FindChild("New SkeletonAnimation").GetComponent<SkeletonAnimation>().renderer.sortingOrder = 5;
-            temp2.transform.FindChild("Shadow").GetComponent<SpriteRenderer>().sortingOrder = 4; ;
-            heroObj = temp2;
+            model.transform.FindChild("New SkeletonAnimation").GetComponent<SkeletonAnimation>().renderer.sortingOrder = 5;
+            model.transform.FindChild("Shadow").GetComponent<SpriteRenderer>().sortingOrder = 4;
+            heroObj = model;
         }
         Image quality = transform.FindChild("quality").GetComponent<Image>();
         quality.sprite = GameManager.GetInstance().GetSprite("UI/heroquality/" + roleinfo.quality.ToString());
