@@ -129,7 +129,7 @@ public class TVBtn : MonoBehaviour {
                 }
             }
             else if (btntype == btnType.INPUT) {
-                if ((bool)inputfield)
+                if (inputfield)
                     inputfield.enabled = false;
             }
             else if (btntype == btnType.SCALE) {
@@ -220,15 +220,14 @@ public class TVBtn : MonoBehaviour {
     /// </summary>
     /// <returns></returns>
     public int[] GetBtnIndex() {
-        int[] tmp = { IndexX, IndexY };
-        return tmp;
+        return new int[] { IndexX, IndexY };
     }
     /// <summary>
     /// 賦值本按鈕控制器
     /// 赋值本按钮控制器
     /// </summary>
     /// <param name="uitv"></param>
-    public void SetMyControlUITV(ControlUITV uitv, float scrollsiewintX, float scrollviewintY) {
+    public void SetMyControlUITV(ControlUITV uitv, float scrollviewintX, float scrollviewintY) {
         this.myControlUITV = uitv;
     }
     /// <summary>
