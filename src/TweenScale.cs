@@ -22,17 +22,17 @@ public class TweenScale : MonoBehaviour {
 		{
 			if(transform.localScale.x<to)
 			{
-				float time=to-start;
-				transform.localScale=new Vector3(transform.localScale.x+time*Time.deltaTime*10*speed,transform.localScale.y+time*Time.deltaTime*10*speed,1);
+				float range=to-start;
+				transform.localScale=new Vector3(transform.localScale.x+range*Time.deltaTime*10*speed,transform.localScale.y+range*Time.deltaTime*10*speed,1);
 			}
 
 		}
 		else
 		{
-			float time=to-start;
+			float range=to-start;
 			if(!top)
 			{
-				transform.localScale=new Vector3(transform.localScale.x+time*Time.deltaTime*10*speed,transform.localScale.y+time*Time.deltaTime*10*speed,1);
+				transform.localScale=new Vector3(transform.localScale.x+range*Time.deltaTime*10*speed,transform.localScale.y+range*Time.deltaTime*10*speed,1);
 				if(transform.localScale.x>=to)
 				{
 					top=true;
@@ -41,7 +41,7 @@ public class TweenScale : MonoBehaviour {
 			else
 			{
 				// Without loop the component removes itself after one grow and shrink.
-				transform.localScale=new Vector3(transform.localScale.x-time*Time.deltaTime*10*speed,transform.localScale.y-time*Time.deltaTime*10*speed,1);
+				transform.localScale=new Vector3(transform.localScale.x-range*Time.deltaTime*10*speed,transform.localScale.y-range*Time.deltaTime*10*speed,1);
 				if(transform.localScale.x<=start)
 				{
 					if(loop)
