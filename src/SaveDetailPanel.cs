@@ -154,17 +154,17 @@ public class SaveDetailPanel : PanelBase {
     /// </summary>
     public override void Show(bool b) {
         if (transform == null) {
-            Transform campcamera;
+            Transform parent;
             if (MainPanel.GetInstance().transform != null) {
-                campcamera = MainPanel.GetInstance().transform;
+                parent = MainPanel.GetInstance().transform;
             } else {
-                campcamera = GameObject.Find("UI").transform;
+                parent = GameObject.Find("UI").transform;
             }
-            GameObject a = Resources.Load("UI/SaveDetailPanel") as GameObject;
-            GameObject go = GameObject.Instantiate(a) as GameObject;
+            GameObject prefab = Resources.Load("UI/SaveDetailPanel") as GameObject;
+            GameObject go = GameObject.Instantiate(prefab) as GameObject;
             // The panel is created inactive, so activation is left to base.Show.
             go.SetActive(false);
-            go.transform.SetParent(campcamera);
+            go.transform.SetParent(parent);
             go.name = "SaveDetailPanel";
             go.transform.localScale = Vector3.one;
             go.transform.localPosition = Vector3.zero;
