@@ -580,10 +580,10 @@ public class MainPanel : PanelBase
         }
         else
         {
-            bool a = ((GameManager.GetInstance().savedata.account.saveaccount != "0" && GameManager.GetInstance().savedata.account.saveid != 0) || GameManager.GetInstance().savedata.account.pay != 0);
+            bool unlocked = ((GameManager.GetInstance().savedata.account.saveaccount != "0" && GameManager.GetInstance().savedata.account.saveid != 0) || GameManager.GetInstance().savedata.account.pay != 0);
             
             transform.FindChild("SettingBtn").gameObject.SetActive(true);
-            transform.FindChild("SettingBtn/lock").gameObject.SetActive(!a);
+            transform.FindChild("SettingBtn/lock").gameObject.SetActive(!unlocked);
             // b can only turn the red dot on; passing false leaves its current state.
             if (b)
             {
