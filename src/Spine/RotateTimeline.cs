@@ -13,7 +13,7 @@ namespace Spine {
 
 		public RotateTimeline (int frameCount)
 			: base(frameCount) {
-			frames = new float[(frameCount << 1)];
+			frames = new float[frameCount << 1];
 		}
 
 		/** Sets the index of the bone that will be modified when this timeline is applied. */
@@ -46,7 +46,7 @@ namespace Spine {
         public void SetFrame (int frameIndex, float time, float angle) {
 			frameIndex *= 2;
 			frames[frameIndex] = time;
-			frames[frameIndex + 1] = angle;
+			frames[frameIndex + FRAME_VALUE] = angle;
 		}
 
         override public void Apply (Skeleton skeleton, float lastTime, float time, List<Event> firedEvents, float alpha) {
@@ -79,7 +79,7 @@ namespace Spine {
 
 			// The key-to-key delta is wrapped too: going from 170 to -170 moves 20 degrees, not
 			// -340.
-			amount = frames[frameIndex + 1] - prevFrameValue;
+			amount = frames[frameIndex + FRAME_VALUE] - prevFrameValue;
 			while (amount > 180) amount -= 360;
 			while (amount < -180) amount += 360;
 			amount = bone.data.rotation + (prevFrameValue + amount * percent) - bone.rotation;
