@@ -236,7 +236,7 @@ public class UIControl : PanelBase {
 	}
 
 	/// <summary>
-	/// 由管理器所控制的，将切换GObingj
+	/// 由管理器所控制的，将切换GameObject
 	/// </summary>
 	/// <param name="obj">Object.</param>
 	public  void changeUI(GameObject obj)
